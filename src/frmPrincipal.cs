@@ -1,0 +1,79 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+
+namespace csMap
+{
+    public partial class frmPrincipal : Form
+    {
+        private clsMapeado mapeado = new clsMapeado();
+
+        public frmPrincipal()
+        {
+            InitializeComponent();
+        }
+
+        private void copiarConexion()
+        {
+            clsVarglo.bOleDB = chkOleDB.Checked;
+            clsVarglo.sServidor = txtServidor.Text;
+            clsVarglo.sUsuario = txtUsuario.Text;
+            clsVarglo.sPassword = txtPassword.Text;
+            clsVarglo.sRutaBD = txtRutaBD.Text;
+        }
+
+        private void listarTablas()
+        {
+            lstTablas.Items.Clear();
+            foreach (DataRow drTabla in mapeado.dtTablas.Rows)
+            {
+                lstTablas.Items.Add(drTabla["TABLE_NAME"]);
+            }
+        }
+
+        private void btnRutaBD_Click(object sender, EventArgs e)
+        {
+            txtRutaBD.Text = mapeado.rutaBD();
+        }
+
+        private void btnConectar_Click(object sender, EventArgs e)
+        {
+            copiarConexion();
+            clsVarglo.sBaseDatos = string.Empty;
+            if (mapeado.obtenerBasesDatos())
+            {
+                cmbBasesDatos.Items.Clear();
+                if (!clsVarglo.bOleDB)
+                {
+                    foreach (DataRow drBase in mapeado.dtBasesDatos.Rows)
+                    {
+                        cmbBasesDatos.Items.Add(drBase["database_name"]);
+                    }
+                }
+                listarTablas();
+            }
+        }
+
+        private void cmbBasesDatos_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (cmbBasesDatos.SelectedIndex < 0) { return; }
+            copiarConexion();
+            clsVarglo.sBaseDatos = cmbBasesDatos.Text;
+            if (mapeado.obtenerBasesDatos())
+            {
+                listarTablas();
+            }
+        }
+
+        private void btnGenerar_Click(object sender, EventArgs e)
+        {
+            clsVarglo.sNamespace = txtNamespace.Text;
+            txtClase.Text = mapeado.Generar(Convert.ToString(lstTablas.SelectedItem));
+        }
+
+        private void btnGuardar_Click(object sender, EventArgs e)
+        {
+            mapeado.guardarClase(txtClase.Text, Convert.ToString(lstTablas.SelectedItem));
+        }
+    }
+}
