@@ -13,22 +13,25 @@ namespace csMap
             InitializeComponent();
         }
 
-        private void copiarConexion()
+        /// <summary>
+        /// Copia la conexión de la ventana a clsVarglo, se conecta a la base de datos indicada y lista sus tablas
+        /// </summary>
+        private bool conectar(string psBaseDatos)
         {
             clsVarglo.bOleDB = chkOleDB.Checked;
             clsVarglo.sServidor = txtServidor.Text;
             clsVarglo.sUsuario = txtUsuario.Text;
             clsVarglo.sPassword = txtPassword.Text;
             clsVarglo.sRutaBD = txtRutaBD.Text;
-        }
+            clsVarglo.sBaseDatos = psBaseDatos;
+            if (!mapeado.obtenerBasesDatos()) { return false; }
 
-        private void listarTablas()
-        {
             lstTablas.Items.Clear();
             foreach (DataRow drTabla in mapeado.dtTablas.Rows)
             {
                 lstTablas.Items.Add(drTabla["TABLE_NAME"]);
             }
+            return true;
         }
 
         private void btnRutaBD_Click(object sender, EventArgs e)
@@ -38,9 +41,7 @@ namespace csMap
 
         private void btnConectar_Click(object sender, EventArgs e)
         {
-            copiarConexion();
-            clsVarglo.sBaseDatos = string.Empty;
-            if (mapeado.obtenerBasesDatos())
+            if (conectar(string.Empty))
             {
                 cmbBasesDatos.Items.Clear();
                 if (!clsVarglo.bOleDB)
@@ -50,19 +51,12 @@ namespace csMap
                         cmbBasesDatos.Items.Add(drBase["database_name"]);
                     }
                 }
-                listarTablas();
             }
         }
 
         private void cmbBasesDatos_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (cmbBasesDatos.SelectedIndex < 0) { return; }
-            copiarConexion();
-            clsVarglo.sBaseDatos = cmbBasesDatos.Text;
-            if (mapeado.obtenerBasesDatos())
-            {
-                listarTablas();
-            }
+            if (cmbBasesDatos.SelectedIndex >= 0) { conectar(cmbBasesDatos.Text); }
         }
 
         private void btnGenerar_Click(object sender, EventArgs e)

@@ -386,17 +386,11 @@ namespace csMap.Stubs
                         case 0x24:
                             if (Prefijo(bw, true, bNulo, 16)) { bw.Write(((Guid)oValor).ToByteArray()); }
                             break;
-                        case 0xA5:
-                            if (bNulo) { bw.Write((ushort)0xFFFF); break; }
-                            byte[] bValor = (byte[])oValor;
-                            bw.Write((ushort)bValor.Length);
-                            bw.Write(bValor);
-                            break;
                         default:
                             if (bNulo) { bw.Write((ushort)0xFFFF); break; }
-                            byte[] bTexto = Encoding.Unicode.GetBytes(Convert.ToString(oValor));
-                            bw.Write((ushort)bTexto.Length);
-                            bw.Write(bTexto);
+                            byte[] bValor = bTipos[i] == 0xA5 ? (byte[])oValor : Encoding.Unicode.GetBytes(Convert.ToString(oValor));
+                            bw.Write((ushort)bValor.Length);
+                            bw.Write(bValor);
                             break;
                     }
                 }
