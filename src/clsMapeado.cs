@@ -20,7 +20,7 @@ namespace csMap
            
             try
             {
-                this.obtenerColumnas(psTabla);
+                if (!this.obtenerColumnas(psTabla)) { return string.Empty; }
                 return this.generarClase(clsVarglo.sNamespace, psTabla);
             }
             catch (Exception e)
@@ -203,11 +203,11 @@ namespace csMap
             string sRet = string.Empty, whereActualizar = string.Empty;
             if (pbInsertar)
             {
-                linea(ref sRet, iPad, "private void PrepararSentenciaInsertar(" + (clsVarglo.bOleDB ? "OleDbCommand" : "SqlCommand") + " comando)");
+                linea(ref sRet, iPad, "private void PrepararSentenciaInsertar(ref " + (clsVarglo.bOleDB ? "OleDbCommand" : "SqlCommand") + " comando)");
             }
             else
             {
-                linea(ref sRet, iPad, "private void PrepararSentenciaActualizar(" + (clsVarglo.bOleDB ? "OleDbCommand" : "SqlCommand") + " comando)");
+                linea(ref sRet, iPad, "private void PrepararSentenciaActualizar(ref " + (clsVarglo.bOleDB ? "OleDbCommand" : "SqlCommand") + " comando)");
             }
 
             linea(ref sRet, iPad++, "{");
@@ -254,7 +254,7 @@ namespace csMap
                 linea(ref sRet, iPad++, "{");
                 foreach (DataColumn dcColPri in dcColPri)
                 {
-                    linea(ref sRet, iPad, "comando.Parameters.AddWithValue(\"@" + dcColPri.ColumnName.ToUpper() + "\", " + dcColPri.ColumnName.ToLower() + ");");
+                    linea(ref sRet, iPad, "if (!bMOD" + dcColPri.ColumnName.ToLower() + ") { comando.Parameters.AddWithValue(\"@" + dcColPri.ColumnName.ToUpper() + "\", " + dcColPri.ColumnName.ToLower() + "); }");
                     if (whereActualizar.Length > 0) { whereActualizar += " AND "; }
                     whereActualizar += dcColPri.ColumnName.ToUpper() + "=@" + dcColPri.ColumnName.ToUpper();
                 }
@@ -333,6 +333,7 @@ namespace csMap
                 if(dcCol.DataType.Name == "Byte[]"){sConvert = "(Byte[])";}
                 else if(dcCol.DataType.Name == "Object") { sConvert = ""; }
                 else if(dcCol.DataType.Name == "Guid") { sConvert = "(Guid)"; }
+                else if(typeof(Convert).GetMethod("To" + dcCol.DataType.Name, new Type[] { typeof(object) }) == null) { sConvert = "(" + dcCol.DataType.Name + ")"; }
                 else { sConvert = "Convert.To" + dcCol.DataType.Name; }
                 linea(ref clase, iPad, "if (!Convert.IsDBNull(reader.GetValue(" + i + "))) " + dcCol.ColumnName.ToLower() + " = " + sConvert + "(reader.GetValue(" + i++ + "));");
             }
@@ -376,7 +377,7 @@ namespace csMap
             linea(ref clase, iPad, (clsVarglo.bOleDB ? "OleDbCommand" : "SqlCommand") + " cmAuxServer = cs." + (clsVarglo.bOleDB ? "oleCmd" : "sqlCmd") + ";");
             linea(ref clase, iPad, "try");
             linea(ref clase, iPad++, "{");
-            linea(ref clase, iPad, "PrepararSentenciaActualizar(cmAuxServer);");
+            linea(ref clase, iPad, "PrepararSentenciaActualizar(ref cmAuxServer);");
             linea(ref clase, iPad, "if (cmAuxServer != null)");
             linea(ref clase, iPad++, "{");
             linea(ref clase, iPad, "cmAuxServer.ExecuteNonQuery();");
@@ -414,7 +415,7 @@ namespace csMap
             linea(ref clase, iPad, (clsVarglo.bOleDB ? "OleDbCommand" : "SqlCommand") + " cmAuxServer = cs." + (clsVarglo.bOleDB ? "oleCmd" : "sqlCmd") + ";");
             linea(ref clase, iPad, "try");
             linea(ref clase, iPad++, "{");
-            linea(ref clase, iPad, "PrepararSentenciaInsertar(cmAuxServer);");
+            linea(ref clase, iPad, "PrepararSentenciaInsertar(ref cmAuxServer);");
             linea(ref clase, iPad, "if (cmAuxServer != null)");
             linea(ref clase, iPad++, "{");
 

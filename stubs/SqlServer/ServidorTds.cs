@@ -309,6 +309,7 @@ namespace csMap.Stubs
                     bw.Write(new byte[] { 0x6A, 17, 38, bEscalas[i] });
                 }
                 else if (sTipo.Contains("date")) { bTipos[i] = 0x6F; bw.Write(new byte[] { 0x6F, 8 }); }
+                else if (sTipo.Contains("time")) { bTipos[i] = 0x29; bw.Write(new byte[] { 0x29, 7 }); }
                 else if (sTipo.Contains("uniqueidentifier")) { bTipos[i] = 0x24; bw.Write(new byte[] { 0x24, 16 }); }
                 else if (sTipo.Contains("binary") || sTipo.Contains("blob") || sTipo.Contains("image")) { bTipos[i] = 0xA5; bw.Write((byte)0xA5); bw.Write((ushort)8000); }
                 else { bTipos[i] = 0xE7; bw.Write((byte)0xE7); bw.Write((ushort)8000); bw.Write(bCollation); }
@@ -382,6 +383,13 @@ namespace csMap.Stubs
                             DateTime dtValor = Convert.ToDateTime(oValor);
                             bw.Write((dtValor.Date - new DateTime(1900, 1, 1)).Days);
                             bw.Write((uint)Math.Round(dtValor.TimeOfDay.TotalMilliseconds * 0.3));
+                            break;
+                        case 0x29:
+                            //time(7): 5 bytes en unidades de 100 ns
+                            if (!Prefijo(bw, true, bNulo, 5)) { break; }
+                            long iTicks = Convert.ToDateTime(oValor).TimeOfDay.Ticks;
+                            bw.Write((uint)iTicks);
+                            bw.Write((byte)(iTicks >> 32));
                             break;
                         case 0x24:
                             if (Prefijo(bw, true, bNulo, 16)) { bw.Write(((Guid)oValor).ToByteArray()); }

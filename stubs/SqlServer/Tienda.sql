@@ -8,11 +8,12 @@ CREATE TABLE Productos (
     Peso float,
     Alta datetime,
     Codigo uniqueidentifier,
-    Foto varbinary(100)
+    Foto varbinary(100),
+    Hora time
 );
-INSERT INTO Productos VALUES (1, 'Manzana', 1.25, 100, 1, 0.2, '2024-01-15 10:30:00', '6f9619ff-8b86-d011-b42d-00c04fc964ff', x'0102');
-INSERT INTO Productos VALUES (2, 'Pera', 1.50, 80, 1, 0.18, '2024-02-01 09:00:00', '7a9619ff-8b86-d011-b42d-00c04fc964ff', NULL);
-INSERT INTO Productos VALUES (3, 'Uva', 3.10, 0, 0, 0.5, NULL, NULL, NULL);
+INSERT INTO Productos VALUES (1, 'Manzana', 1.25, 100, 1, 0.2, '2024-01-15 10:30:00', '6f9619ff-8b86-d011-b42d-00c04fc964ff', x'0102', '08:15:30');
+INSERT INTO Productos VALUES (2, 'Pera', 1.50, 80, 1, 0.18, '2024-02-01 09:00:00', '7a9619ff-8b86-d011-b42d-00c04fc964ff', NULL, NULL);
+INSERT INTO Productos VALUES (3, 'Uva', 3.10, 0, 0, 0.5, NULL, NULL, NULL, '17:00:00');
 
 CREATE TABLE LineasPedido (
     Pedido int NOT NULL,

@@ -60,6 +60,10 @@ namespace csMap.Tests
             }
             Assert.Contains("public static Productos Obtener(Int32 pID)", sProductos);
             Assert.Contains("\"DELETE FROM \" + sNombreTabla + \" WHERE ID=@ID\"", sProductos);
+            Assert.Contains("hora = (TimeSpan)(reader.GetValue(9));", sProductos);
+            Assert.Contains("PrepararSentenciaActualizar(ref cmAuxServer);", sProductos);
+            Assert.Contains("PrepararSentenciaInsertar(ref cmAuxServer);", sProductos);
+            Assert.Contains("if (!bMODid) { comando.Parameters.AddWithValue(\"@ID\", id); }", sProductos);
 
             Assert.Contains("public static LineasPedido Obtener(Int32 pPEDIDO, Int32 pLINEA)", mapeado.Generar("LineasPedido"));
 
