@@ -64,15 +64,15 @@ namespace csMap
                 DataSet dsDatos = new DataSet();
                 if (cs.bOleDB)
                 {
-                    var dtDatos = new OleDbDataAdapter("select * from " + psTabla, cs.oleCnx);
-                    dtDatos.MissingSchemaAction = MissingSchemaAction.AddWithKey;
-                    dtDatos.Fill(dsDatos);
+                    var oleAdaptador = new OleDbDataAdapter("select * from " + psTabla, cs.oleCnx);
+                    oleAdaptador.MissingSchemaAction = MissingSchemaAction.AddWithKey;
+                    oleAdaptador.Fill(dsDatos);
                 }
                 else
                 {
-                    var sdtDatos = new SqlDataAdapter("select * from " + psTabla, cs.sqlCnx);
-                    sdtDatos.MissingSchemaAction = MissingSchemaAction.AddWithKey;
-                    sdtDatos.Fill(dsDatos);
+                    var sqlAdaptador = new SqlDataAdapter("select * from " + psTabla, cs.sqlCnx);
+                    sqlAdaptador.MissingSchemaAction = MissingSchemaAction.AddWithKey;
+                    sqlAdaptador.Fill(dsDatos);
                 }
                 dcColPri = dsDatos.Tables[0].PrimaryKey;
                 dcCol = dsDatos.Tables[0].Columns;
