@@ -106,11 +106,11 @@ namespace csMap
             if (pbClavesPrimarias)
             {
                 filtro += "\"";
-                foreach (DataColumn dcCol in dcColPri)
+                foreach (DataColumn dcClave in dcColPri)
                 {
-                    sArgs += dcCol.DataType.Name + " p" + dcCol.ColumnName.ToUpper() + ", ";
+                    sArgs += dcClave.DataType.Name + " p" + dcClave.ColumnName.ToUpper() + ", ";
                     if (filtro.Length > 1) { filtro += " AND "; }
-                    filtro += dcCol.ColumnName.ToUpper() + "=@" + dcCol.ColumnName.ToUpper();
+                    filtro += dcClave.ColumnName.ToUpper() + "=@" + dcClave.ColumnName.ToUpper();
                 }
                 filtro += "\"";
                 linea(ref sRet, iPad, "public static " + psNombreClase + " Obtener(" + sArgs.Remove(sArgs.Length - 2) + ")");
@@ -161,9 +161,9 @@ namespace csMap
             linea(ref sRet, iPad, "cmAuxServer.CommandText = String.Format(\"SELECT {0} FROM {1} WHERE {2}\", camposSelect, sNombreTabla, " + filtro + ");");
             if (pbClavesPrimarias)
             {
-                foreach (System.Data.DataColumn dcCol in dcColPri)
+                foreach (System.Data.DataColumn dcClave in dcColPri)
                 {
-                    linea(ref sRet, iPad, "cmAuxServer.Parameters.AddWithValue(\"@" + dcCol.ColumnName.ToUpper() + "\", p" + dcCol.ColumnName.ToUpper() + ");");
+                    linea(ref sRet, iPad, "cmAuxServer.Parameters.AddWithValue(\"@" + dcClave.ColumnName.ToUpper() + "\", p" + dcClave.ColumnName.ToUpper() + ");");
                 }
             }
             linea(ref sRet, iPad, "readerServer = cmAuxServer.ExecuteReader();");
@@ -214,19 +214,19 @@ namespace csMap
             linea(ref sRet, iPad, "List<String> parametros = new List<string>();");
             linea(ref sRet, iPad, "");
  
-            foreach (DataColumn dcCol in dcCol)
+            foreach (DataColumn dcColumna in dcCol)
             {
-                linea(ref sRet, iPad, "if (bMOD" + dcCol.ColumnName.ToLower() + ")");
+                linea(ref sRet, iPad, "if (bMOD" + dcColumna.ColumnName.ToLower() + ")");
                 linea(ref sRet, iPad++, "{");
                 if (pbInsertar)
                 {
-                    linea(ref sRet, iPad, "parametros.Add(\"" + dcCol.ColumnName.ToUpper() + "\");");
+                    linea(ref sRet, iPad, "parametros.Add(\"" + dcColumna.ColumnName.ToUpper() + "\");");
                 }
                 else
                 {
-                    linea(ref sRet, iPad, "parametros.Add(\"" + dcCol.ColumnName.ToUpper() + "=@" + dcCol.ColumnName.ToUpper() + "\");");
+                    linea(ref sRet, iPad, "parametros.Add(\"" + dcColumna.ColumnName.ToUpper() + "=@" + dcColumna.ColumnName.ToUpper() + "\");");
                 }
-                linea(ref sRet, iPad, "comando.Parameters.AddWithValue(\"@" + dcCol.ColumnName.ToUpper() + "\", " + dcCol.ColumnName.ToLower() + ");");
+                linea(ref sRet, iPad, "comando.Parameters.AddWithValue(\"@" + dcColumna.ColumnName.ToUpper() + "\", " + dcColumna.ColumnName.ToLower() + ");");
                 linea(ref sRet, --iPad, "}");
             }
 
@@ -252,11 +252,11 @@ namespace csMap
             else
             {
                 linea(ref sRet, iPad++, "{");
-                foreach (DataColumn dcColPri in dcColPri)
+                foreach (DataColumn dcClave in dcColPri)
                 {
-                    linea(ref sRet, iPad, "if (!bMOD" + dcColPri.ColumnName.ToLower() + ") { comando.Parameters.AddWithValue(\"@" + dcColPri.ColumnName.ToUpper() + "\", " + dcColPri.ColumnName.ToLower() + "); }");
+                    linea(ref sRet, iPad, "if (!bMOD" + dcClave.ColumnName.ToLower() + ") { comando.Parameters.AddWithValue(\"@" + dcClave.ColumnName.ToUpper() + "\", " + dcClave.ColumnName.ToLower() + "); }");
                     if (whereActualizar.Length > 0) { whereActualizar += " AND "; }
-                    whereActualizar += dcColPri.ColumnName.ToUpper() + "=@" + dcColPri.ColumnName.ToUpper();
+                    whereActualizar += dcClave.ColumnName.ToUpper() + "=@" + dcClave.ColumnName.ToUpper();
                 }
                 linea(ref sRet, iPad, "comando.CommandText = \"UPDATE " + psNombreClase + " SET \" + string.Join(\",\", parametros.ToArray()) + \" WHERE " + whereActualizar + "\";");
                 linea(ref sRet, --iPad, "}");
@@ -294,25 +294,25 @@ namespace csMap
             linea(ref clase, iPad, "");
 
             //campos
-            foreach (DataColumn dcCol in dcCol)
+            foreach (DataColumn dcColumna in dcCol)
             {
-                linea(ref clase, iPad, "private " + dcCol.DataType.Name + " " + dcCol.ColumnName.ToLower() + ";");
-                linea(ref clase, iPad, "private bool bMOD" + dcCol.ColumnName.ToLower() + " = false;");
+                linea(ref clase, iPad, "private " + dcColumna.DataType.Name + " " + dcColumna.ColumnName.ToLower() + ";");
+                linea(ref clase, iPad, "private bool bMOD" + dcColumna.ColumnName.ToLower() + " = false;");
                 linea(ref clase, iPad, "");
             }
 
             //encapsulamiento
             linea(ref clase, iPad, "#region Encapsulamiento");
-            foreach (DataColumn dcCol in dcCol)
+            foreach (DataColumn dcColumna in dcCol)
             {
-                linea(ref clase, iPad, "public " + dcCol.DataType.Name + " " + dcCol.ColumnName.ToUpper());
+                linea(ref clase, iPad, "public " + dcColumna.DataType.Name + " " + dcColumna.ColumnName.ToUpper());
                 linea(ref clase, iPad++, "{");
-                linea(ref clase, iPad, "get { return " + dcCol.ColumnName.ToLower() + "; }");
-                linea(ref clase, --iPad, "set { " + dcCol.ColumnName.ToLower() + " = value; bMOD" + dcCol.ColumnName.ToLower() + " = true; }");
+                linea(ref clase, iPad, "get { return " + dcColumna.ColumnName.ToLower() + "; }");
+                linea(ref clase, --iPad, "set { " + dcColumna.ColumnName.ToLower() + " = value; bMOD" + dcColumna.ColumnName.ToLower() + " = true; }");
                 linea(ref clase, iPad, "}");
                 linea(ref clase, iPad, "");
 
-                select += dcCol.ColumnName.ToUpper() + ",";
+                select += dcColumna.ColumnName.ToUpper() + ",";
             }
             linea(ref clase, iPad, "#endregion");
             linea(ref clase, iPad, "");
@@ -328,14 +328,14 @@ namespace csMap
             int i = 0;
             select = string.Empty;
             string sConvert;
-            foreach (DataColumn dcCol in dcCol)
+            foreach (DataColumn dcColumna in dcCol)
             {
-                if(dcCol.DataType.Name == "Byte[]"){sConvert = "(Byte[])";}
-                else if(dcCol.DataType.Name == "Object") { sConvert = ""; }
-                else if(dcCol.DataType.Name == "Guid") { sConvert = "(Guid)"; }
-                else if(typeof(Convert).GetMethod("To" + dcCol.DataType.Name, new Type[] { typeof(object) }) == null) { sConvert = "(" + dcCol.DataType.Name + ")"; }
-                else { sConvert = "Convert.To" + dcCol.DataType.Name; }
-                linea(ref clase, iPad, "if (!Convert.IsDBNull(reader.GetValue(" + i + "))) " + dcCol.ColumnName.ToLower() + " = " + sConvert + "(reader.GetValue(" + i++ + "));");
+                if(dcColumna.DataType.Name == "Byte[]"){sConvert = "(Byte[])";}
+                else if(dcColumna.DataType.Name == "Object") { sConvert = ""; }
+                else if(dcColumna.DataType.Name == "Guid") { sConvert = "(Guid)"; }
+                else if(typeof(Convert).GetMethod("To" + dcColumna.DataType.Name, new Type[] { typeof(object) }) == null) { sConvert = "(" + dcColumna.DataType.Name + ")"; }
+                else { sConvert = "Convert.To" + dcColumna.DataType.Name; }
+                linea(ref clase, iPad, "if (!Convert.IsDBNull(reader.GetValue(" + i + "))) " + dcColumna.ColumnName.ToLower() + " = " + sConvert + "(reader.GetValue(" + i++ + "));");
             }
             linea(ref clase, --iPad, "}");
             linea(ref clase, iPad, "");
@@ -454,11 +454,11 @@ namespace csMap
             linea(ref clase, iPad++, "{");
 
             where = string.Empty;
-            foreach (DataColumn dcColPri in dcColPri)
+            foreach (DataColumn dcClave in dcColPri)
             {
-                linea(ref clase, iPad, "cmAuxServer.Parameters.AddWithValue(\"@" + dcColPri.ColumnName.ToUpper() + "\", " + dcColPri.ColumnName.ToLower() + ");");
+                linea(ref clase, iPad, "cmAuxServer.Parameters.AddWithValue(\"@" + dcClave.ColumnName.ToUpper() + "\", " + dcClave.ColumnName.ToLower() + ");");
                 if (where.Length > 0) { where += " AND "; }
-                where += dcColPri.ColumnName.ToUpper() + "=@" + dcColPri.ColumnName.ToUpper();
+                where += dcClave.ColumnName.ToUpper() + "=@" + dcClave.ColumnName.ToUpper();
             }
             linea(ref clase, iPad, "cmAuxServer.CommandText = \"DELETE FROM \" + sNombreTabla + \" WHERE " + where + "\";");
             linea(ref clase, iPad, "cmAuxServer.ExecuteNonQuery();");
