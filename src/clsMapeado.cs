@@ -196,7 +196,7 @@ namespace csMap
         }
 
         /// <summary>
-        /// Genera el método prepararSentenciaInsertar o prepararSentenciaActualizar
+        /// Genera el método PrepararSentenciaInsertar o PrepararSentenciaActualizar
         /// </summary>
         private string generarPrepararSentencia(ref int iPad, string psNombreClase, bool pbInsertar)
         {
